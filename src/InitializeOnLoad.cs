@@ -3,6 +3,7 @@ using UnityEngine.SceneManagement;
 
 public class InitializeOnLoad : MonoBehaviour
 {
+    [RuntimeInitializeOnLoadMethod]
     static void Initialize()
     {
         string name = System.Enum.GetName(typeof(ChangeScene.SceneTag), ChangeScene.SceneTag.Main);

@@ -664,6 +664,18 @@ public partial class StageManager : MonoBehaviour
 
     void AutoRemind()
     {
+        Timer.DestroyTimer("AutoRemind");
+        Timer.AddTimer(mAutoRemindTime, false, 1, "AutoRemind", (p) =>
+        {
+            // After the last crash the tappable list still holds the flown pair, hence the count.
+            UnitView a = null;
+            UnitView b = null;
+            if (m_remainUnitNum > 0 && FindA_PairUnit(ref a, ref b))
+            {
+                a.ShowTween_OnTips();
+                b.ShowTween_OnTips();
+            }
+        });
     }
     void ClearOrOver()
     {
@@ -1093,7 +1105,7 @@ public partial class StageManager : MonoBehaviour
         // A half-selected tile is deselected before the skill takes over the tap slots.
         if (OnTapUnitA != null)
         {
-            OnTapUnitA.OnTapChangeState();
+            OnTapUnitA.OnTapChangeState(false);
             OnTapUnitA = null;
         }
         UnitView tempA = null;

@@ -9,7 +9,7 @@ namespace QFramework
 	/// Pause menu over a running stage: each action closes this panel first, then hands off through
 	/// events.
 	/// </summary>
-	public class UIMenuPanel : UIPanel
+	public partial class UIMenuPanel : UIPanel
 	{
 		public const string NAME = "UIMenuPanel";
 

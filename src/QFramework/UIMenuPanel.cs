@@ -31,24 +31,5 @@ namespace QFramework
 		[SerializeField]public Button BtnAdd1;
 		[SerializeField]public Button BtnSetting;
 		[SerializeField]public Button BtnNosee;
-		private UIMenuPanelData mPrivateData = null;
-
-		protected override void OnInit(IUIData uiData)
-		{
-			// Falls back to empty data when the given data is missing or of another type.
-			mData = uiData as UIMenuPanelData ?? new UIMenuPanelData();
-		}
-		protected override void OnOpen(IUIData uiData)
-		{
-		}
-		protected override void OnShow()
-		{
-		}
-		protected override void OnHide()
-		{
-		}
-		protected override void OnClose()
-		{
-		}
 	}
 }

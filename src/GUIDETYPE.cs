@@ -1,0 +1,5 @@
+public enum GUIDETYPE
+{
+    Cicle,
+    Rect,
+}

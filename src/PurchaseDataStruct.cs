@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class PurchaseDataStruct
+{
+    public string productId;
+    public long purchaseTime;
+}

@@ -1,0 +1,7 @@
+public enum RewardVideoType
+{
+    dayReward,
+    gameOver,
+    noItem,
+    dayStage,
+}
