@@ -33,6 +33,8 @@ public static class Host
         new GameObject("SDKCallback").AddComponent<SDKCallback>();
 
         Stage = new GameObject("StageManager").AddComponent<StageManager>();
+        // The drop area stands beside the board in the scene, not under it.
+        Stage.transform.Find("mFoodDropPos").SetParent(new GameObject("FoodDrop").transform);
         var unit = (GameObject)typeof(StageManager).GetField("UnitPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Stage);
         unit.tag = "Player";
         unit.AddComponent<UnitView>();
