@@ -76,7 +76,7 @@ public class BoardTests : GameTest
     [Fact]
     public void EveryStageDealsPairsThatCanAllBeCleared()
     {
-        foreach (var id in ConfigManager.StageConfig.dic.Keys.Where(k => k < 10 || k == ConfigManager.StageConfig.GetIdByDateTime(System.DateTime.Today)))
+        foreach (var id in ConfigManager.StageConfig.dic.Keys.ToList())
         {
             OpenStage(id, id > 10000);
             Assert.All(Tiles.GroupBy(u => u.Type), g => Assert.True(g.Count() % 2 == 0));
