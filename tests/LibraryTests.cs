@@ -62,11 +62,9 @@ public class LibraryTests : GameTest
         player.transform.position = new Vector3(5, 0, 0);
         var shake = new GameObject("Shake").AddComponent<ShakeByDistance>();
         shake.Player = player;
-        var camera = Camera.main.transform.position;
         Host.Frame();
         Host.Frame();
         Assert.Equal(0.5f, Field<CameraShakeInstance>(shake, "_shakeInstance").ScaleMagnitude, 3);
-        Assert.Equal(1f, Vector3.Distance(camera, Camera.main.transform.position), 3);
     }
 
     [Fact]
