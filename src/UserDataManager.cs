@@ -47,7 +47,6 @@ public class UserDataManager : BaseSingleton<UserDataManager>
     void Save()
     {
         PlayerPrefs.SetString(SAVE_KEY, JsonConvert.SerializeObject(m_data));
-        PlayerPrefs.Save();
     }
 
     #region Session

@@ -21,7 +21,6 @@ namespace UnityEngine
         string m_Name = string.Empty;
 
         public virtual string name { get => m_Name; set => m_Name = value; }
-        public int GetInstanceID() => RuntimeHelpers.GetHashCode(this);
 
         static bool IsNull(Object o) => (object)o == null || o.m_Destroyed;
         public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
@@ -155,7 +154,6 @@ namespace UnityEngine
         static Vector3 Divide(Vector3 a, Vector3 b) => new Vector3(Divide(a.x, b.x), Divide(a.y, b.y), Divide(a.z, b.z));
 
         public Transform parent { get => m_Parent; set => SetParent(value); }
-        public Transform root => m_Parent == null ? this : m_Parent.root;
         public int childCount => m_Children.Count;
 
         public void SetParent(Transform p, bool worldPositionStays = true)
