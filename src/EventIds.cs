@@ -45,7 +45,7 @@ public class EventDefine
 public class EventID
 {
     public const int OnRewardVideoSuc_noItem = 5000;
-    public const int On_Lighted_one_thing = 5001;
+    public const int On_Lighted_one_thing = EventMgr.Event.NetItemNumChanger;
     public const int ChangeLevelExp = 5002;
     public const int OpenNextStage = (int)GameEvent.OpenStage;
     public const int OnPlayerCreateBoardEnter = (int)GameEvent.LeaveStage;
@@ -57,7 +57,7 @@ public class EventType
 {
     public const int StarNumChange = 6000;
     public const int UpdateData = 6001;
-    public const int CurShowUI = 6002;
+    public const int CurShowUI = (int)GameEvent.LeaveStage;
     public const int OpenStageNow = (int)GameEvent.OpenStage;
     public const int RestartGameStage = (int)GameEvent.RestartStage;
 }

@@ -129,6 +129,8 @@ public class BoardTests : GameTest
         Host.Frame();
         Assert.Null(Open<UINoItemPanel>());
         Assert.Equal(1, User.Skill1_remind);
+        Host.Wait(0.6f);
+        Assert.Equal("1", StagePanel.Num.text);
     }
 
     [Fact]
@@ -237,6 +239,9 @@ public class EndOfStageTests : GameTest
         Click("UIGameRealOverPanel", "BtnClose");
         Assert.Null(StagePanel);
         Assert.NotNull(Open<UILevelPanel>());
+        Level(2);
+        Host.Wait(0.8f);
+        Assert.Equal(10, Tiles.Count);
     }
 
     [Fact]
