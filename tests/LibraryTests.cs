@@ -74,18 +74,20 @@ public class LibraryTests : GameTest
     public void LevelGridPagesThroughTheLevels()
     {
         var grid = new GameObject("Grid").AddComponent<LevelGrid>();
-        typeof(LevelGrid).GetField("w", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(grid, 2);
+        typeof(LevelGrid).GetField("w", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(grid, 3);
         typeof(LevelGrid).GetField("h", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(grid, 2);
-        User.AddCurLevel(4);
+        User.AddCurLevel(6);
         grid.LoadLevelByCurLevel();
         Assert.Equal(1, grid.mCurPage);
+        var tiles = grid.transform.Cast<Transform>().ToList();
+        Assert.Equal(new[] { true, true, false, false, false, false }, tiles.Select(t => t.gameObject.activeSelf));
         grid.NextPage();
         Assert.Equal(1, grid.mCurPage);
         grid.LastPage();
         grid.LastPage();
         Assert.Equal(0, grid.mCurPage);
-        var views = grid.transform.Cast<Transform>().Select(t => t.GetComponent<LevelView>()).ToList();
-        Assert.Equal(4, views.Count);
+        Assert.All(tiles, t => Assert.True(t.gameObject.activeSelf));
+        var views = tiles.Select(t => t.GetComponent<LevelView>()).ToList();
         var icon = (Texture2D)Field<RawImage>(views[0], "iconBg").texture;
         int marks = 0;
         for (int x = 0; x < icon.width; x++)
