@@ -4,6 +4,8 @@ using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
 
+// HttpManager sends the saved data whole to the game server.
+[JsonObject(MemberSerialization.OptIn)]
 public class UserDataManager : BaseSingleton<UserDataManager>
 {
     const string SAVE_KEY = "UserData";
@@ -37,6 +39,7 @@ public class UserDataManager : BaseSingleton<UserDataManager>
         public int removeAd;
     }
 
+    [JsonProperty]
     Data m_data;
 
     public UserDataManager()

@@ -11,7 +11,7 @@ public class PlayTests : GameTest
         Assert.NotNull(StagePanel);
         Assert.Equal(1, User.CurViewStageId);
         Assert.Equal(8, Tiles.Count);
-        Assert.Contains("\"Skill1_remind\":3", GameServer.Stored["FlushPlayer"]);
+        Assert.Contains("\"curLevel\":1,\"starNum\":0,", GameServer.Stored["FlushPlayer"]);
     }
 
     [Fact]
