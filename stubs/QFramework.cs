@@ -1,6 +1,7 @@
 // Stand-in for the QFramework UI kit (UIPanel, UIMgr, DoTransition, Log, ...): only what the game calls.
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -104,6 +105,11 @@ namespace QFramework
                 var go = new GameObject(typeof(T).Name);
                 go.transform.SetParent(Root.transform, false);
                 panel = go.AddComponent<T>();
+                // A layout that a job reads ships as the prefab's resource: its named parts' screen positions.
+                var layout = prefabName == null ? null : Resources.Load<TextAsset>(prefabName);
+                if (layout != null)
+                    foreach (var part in JsonConvert.DeserializeObject<Dictionary<string, Vector3>>(layout.text))
+                        go.transform.Find(part.Key).position = part.Value;
                 Root.Panels.Add(panel);
                 panel.Init(uiData);
             }

@@ -147,17 +147,31 @@ public class BoardTests : GameTest
     public void AutoFitScalesTheBoardIntoTheArea()
     {
         var stage = Host.Stage.transform;
-        Assert.Equal(Vector3.one, stage.localScale);
-        EventMgr.Notify(EventMgr.Event.AdjustPos, new Vector3(1080, 1920), new Vector3(0, 960));
-        MatchPair();
-        Host.Wait(2);
-        Assert.True(stage.localScale.x > 1.5f);
+        float scale = stage.localScale.x;
+        Assert.True(scale > 1.5f);
+        var board = Tiles.Select(u => Camera.main.WorldToScreenPoint(u.transform.position)).ToList();
+        Assert.Equal(540, (board.Min(p => p.x) + board.Max(p => p.x)) / 2, 1);
+        Assert.Equal(960, (board.Min(p => p.y) + board.Max(p => p.y)) / 2, 1);
+        var pair = MatchColumn(Tiles.Min(u => u.X));
+        Assert.True(stage.localScale.x > scale + 0.5f);
+        var landed = pair.Select(u => Camera.main.WorldToScreenPoint(u.transform.position)).ToList();
+        Assert.Equal(540, (landed[0].x + landed[1].x) / 2, 1);
+        Assert.Equal(240, landed[0].y, 1);
         User.IsAutoFit = false;
-        var scale = stage.localScale;
-        EventMgr.Notify(EventMgr.Event.AdjustPos, new Vector3(540, 1920), new Vector3(0, 960));
-        MatchPair();
-        Host.Wait(2);
-        Assert.Equal(scale, stage.localScale);
+        scale = stage.localScale.x;
+        MatchColumn(Tiles.Max(u => u.X));
+        Assert.Equal(scale, stage.localScale.x);
+    }
+
+    /// <summary>Makes the two tiles of an end column of level 1 a pair and matches them.</summary>
+    static UnitView[] MatchColumn(int x)
+    {
+        var pair = Tiles.Where(u => u.X == x).ToArray();
+        foreach (var u in pair) u.SetType(300);
+        Host.Tap(pair[0]);
+        Host.Tap(pair[1]);
+        Host.Wait(3);
+        return pair;
     }
 
     [Fact]
