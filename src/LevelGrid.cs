@@ -44,12 +44,13 @@ public class LevelGrid : MonoBehaviour
                 l_levelObject.transform.localScale = Vector3.one;
             }
         }
+        int totalCount = ConfigManager.StageConfig.GetStageTotalCount();
         foreach (Transform item in transform)
         {
             LevelView itemView = item.GetComponent<LevelView>();
             // Number and config id are both num+1. A tile is locked past the current level: with
             // current level 3, num 4 and later are locked. A tile past the last stage is hidden.
-            item.gameObject.SetActive(num < ConfigManager.StageConfig.GetStageTotalCount());
+            item.gameObject.SetActive(num < totalCount);
             if (item.gameObject.activeSelf)
                 itemView.UpdateLevelView(num + 1 , num + 1, num > BaseSingleton<UserDataManager>.instance.GetCurLevel());
             itemView.SetLevelGrid(this);
