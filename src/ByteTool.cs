@@ -11,7 +11,7 @@ public class ByteTool
         {
             IFormatter iFormatter = new BinaryFormatter();
             iFormatter.Serialize(ms, obj);
-            buff = ms.GetBuffer();
+            buff = ms.ToArray();
         }
         return buff;
     }

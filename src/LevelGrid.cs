@@ -19,14 +19,14 @@ public class LevelGrid : MonoBehaviour
     }
 
     /// <summary>
-    /// -1 means the player's current level. Page = level / (w*h), so with 4x3 tiles level 25 is on
-    /// page 2.
+    /// -1 means the player's current level. Page = (level - 1) / (w*h), so with 4x3 tiles level 24
+    /// is on page 1 and level 25 on page 2.
     /// </summary>
     public void LoadLevelByCurLevel(int curLevel = -1)
     {
         if (curLevel == -1)
             curLevel = BaseSingleton<UserDataManager>.instance.GetCurLevel();
-        LoadLevelsByPage(curLevel / (w * h));
+        LoadLevelsByPage((curLevel - 1) / (w * h));
     }
 
     public void LoadLevelsByPage(int page)
@@ -49,10 +49,11 @@ public class LevelGrid : MonoBehaviour
         {
             LevelView itemView = item.GetComponent<LevelView>();
             // Number and config id are both num+1. A tile is locked past the current level: with
-            // current level 3, num 4 and later are locked. A tile past the last stage is hidden.
+            // current level 3, num 3 (level 4) and later are locked. A tile past the last stage is
+            // hidden.
             item.gameObject.SetActive(num < totalCount);
             if (item.gameObject.activeSelf)
-                itemView.UpdateLevelView(num + 1 , num + 1, num > BaseSingleton<UserDataManager>.instance.GetCurLevel());
+                itemView.UpdateLevelView(num + 1 , num + 1, num + 1 > BaseSingleton<UserDataManager>.instance.GetCurLevel());
             itemView.SetLevelGrid(this);
             num++;
         }

@@ -31,7 +31,6 @@ public class LevelView : MonoBehaviour
     /// <param name="isLock">是否上锁</param>
     public void UpdateLevelView(int level ,int configId , bool isLock)
     {
-        isLock = false;
         m_myLevel = level;
         m_isLock = isLock;
         m_configId = configId;

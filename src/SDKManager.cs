@@ -122,6 +122,10 @@ public class SDKManager : BaseSingleton<SDKManager>
         }
         Debuger.Log("InterstitalVideoClick");
         UserPropertyClick("user_int", ++BaseSingleton<UserDataManager>.instance.ShowInterstitalVideoNum);
+        if (jo == null)
+        {
+            return;
+        }
         jo.Call("showInterstitialAD");
     }
     //BANNER视频
@@ -137,6 +141,10 @@ public class SDKManager : BaseSingleton<SDKManager>
     public void HideBanner()
     {
         Debuger.Log("Hide_BannerVideoClick");
+        if (jo == null)
+        {
+            return;
+        }
         jo.Call("hideAdsBanner");
     }
     //内置打点

@@ -234,6 +234,7 @@ public partial class StageManager : MonoBehaviour
         Init();
         ClearPlayerSaveUnitPos();
         Timer.DestroyTimer("AutoRemind");
+        Timer.DestroyTimer("stay");
         AnimSystem.ClearAllAnim();
     }
 
@@ -287,6 +288,8 @@ public partial class StageManager : MonoBehaviour
         m_unitScripts_CanTap = new List<UnitView>();
         m_unitScriptsForGuide = new List<UnitView>();
         m_unitCrashedStack = new System.Collections.Stack();
+        m_didiCarQueue = new Queue<Transform>();
+        mFlyingNum = 0;
         mStageOffset = transform.Find("Offset");
 
         OnChangeBg(UserDataManager.instance.BackdropId);
@@ -572,14 +575,13 @@ public partial class StageManager : MonoBehaviour
 
         UnitView a = null;
         UnitView b = null;
-        if (m_unitScriptsForCrash.Count > 2)
+        if (m_unitScriptsForCrash.Count > 2 && m_unitScripts_CanTap.Count > 1)
         {
             int iRandom = c43事件特殊处理 == -1 ? UnityEngine.Random.Range(0, m_unitScripts_CanTap.Count) : c43事件特殊处理;
 
             int jRandomed = -1;
             int i时间保险 = 0;
-            // Re-rolls until the second pick differs from the first. With only one tappable tile
-            // this cannot succeed and stops after 1000 tries.
+            // Re-rolls until the second pick differs from the first.
             while (jRandomed == iRandom || jRandomed == -1)
             {
                 jRandomed = UnityEngine.Random.Range(0, m_unitScripts_CanTap.Count);
@@ -596,6 +598,7 @@ public partial class StageManager : MonoBehaviour
         else
         {
             a = m_unitScriptsForCrash[0];
+            // Also taken while fewer than two tiles are tappable, so a pair still gets each face.
             // With a single unit left, a and b are the same unit, so it gets a face on its own.
             b = m_unitScriptsForCrash.Count > 1 ? m_unitScriptsForCrash[1] : a;
         }
@@ -1064,6 +1067,7 @@ public partial class StageManager : MonoBehaviour
     {
         if (mIsSkillCDing)
             return;
+        mIsSkillCDing = true;
         // The three crashes start after one second and follow each other at
         // mUseSkillToCrashDelayTime intervals. Each one re-searches for a tappable pair.
         Timer.AddTimer(1f, false, 1, "SkillShow", _ =>
@@ -1084,8 +1088,6 @@ public partial class StageManager : MonoBehaviour
                 EventMgr.Notify((int)GameEvent.ChangeHomeSkillAmount);
                 HttpManager.Instance.HttpGet(HTTPTYPE.FlushPlayer);
             }
-
-            mIsSkillCDing = true;
 
             Timer.AddTimer(mSkillCD, true, 1, "skillCD", (__) =>
             {

@@ -50,9 +50,11 @@ public class LibraryTests : GameTest
     {
         var bytes = ByteTool.Object2Bytes(new List<int> { 4, 2 });
 #pragma warning disable SYSLIB0011
-        var back = (List<int>)new BinaryFormatter().Deserialize(new MemoryStream(bytes));
+        var stream = new MemoryStream(bytes);
+        var back = (List<int>)new BinaryFormatter().Deserialize(stream);
 #pragma warning restore SYSLIB0011
         Assert.Equal(new[] { 4, 2 }, back);
+        Assert.Equal(stream.Length, stream.Position);
     }
 
     [Fact]
@@ -81,12 +83,16 @@ public class LibraryTests : GameTest
         Assert.Equal(1, grid.mCurPage);
         var tiles = grid.transform.Cast<Transform>().ToList();
         Assert.Equal(new[] { true, true, false, false, false, false }, tiles.Select(t => t.gameObject.activeSelf));
+        var locks = tiles.Select(t => Field<Transform>(t.GetComponent<LevelView>(), "lockTrs").gameObject);
+        Assert.Equal(new[] { false, true }, locks.Take(2).Select(l => l.activeSelf));
         grid.NextPage();
         Assert.Equal(1, grid.mCurPage);
         grid.LastPage();
         grid.LastPage();
         Assert.Equal(0, grid.mCurPage);
         Assert.All(tiles, t => Assert.True(t.gameObject.activeSelf));
+        grid.LoadLevelByCurLevel(6);
+        Assert.Equal(0, grid.mCurPage);
         var views = tiles.Select(t => t.GetComponent<LevelView>()).ToList();
         var icon = (Texture2D)Field<RawImage>(views[0], "iconBg").texture;
         int marks = 0;

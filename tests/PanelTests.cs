@@ -38,6 +38,7 @@ public class PanelTests : GameTest
     [Fact]
     public void LevelSelectGoesThroughChaptersToAStage()
     {
+        User.AddCurLevel(5);
         Click("UIStagePanel", "BtnGame");
         Click("UIMenuPanel", "BtnLevel");
         Assert.Null(StagePanel);
@@ -49,6 +50,8 @@ public class PanelTests : GameTest
         Click("UILevelPanel", "BtnReturn");
         Assert.NotNull(Open<UIChapterPanel>());
         Host.Chapter(2);
+        Host.Level(2);
+        Assert.NotNull(Open<UILevelPanel>());
         Host.Level(1);
         Host.Wait(0.6f);
         Assert.Null(Open<UILevelPanel>());
@@ -242,6 +245,8 @@ public class PanelTests : GameTest
         Assert.True(Active("UISkillShowPanel", "Show/Shuffling"));
         Host.Wait(0.6f);
         Assert.Equal(185, Open<UISkillShowPanel>().Show.transform.localPosition.y);
+        Host.Wait(0.6f);
+        Assert.Null(Open<UISkillShowPanel>());
 
         var target = StagePanel.BtnSkill1.GetComponent<Image>();
         UIMgr.OpenPanel<UIGuidePanel>(new UIGuidePanelData { type = GUIDETYPE.Cicle, Target = target, goodId = 1, textId = 20008 });

@@ -85,6 +85,10 @@ public class BoardTests : GameTest
             WaitFor(() => Open<UINewGameClearPanel>() != null, "stage " + id + " is won");
             UIMgr.ClosePanel<UINewGameClearPanel>();
         }
+        // A stack that frees one tile at a time still gets its faces in pairs.
+        EventMgr.Notify(EventID.OnPlayerCreateBoardEnter);
+        Host.Stage.CreateStage(2, new System.Collections.Generic.List<Vector3> { new(1, 0, 2), new(1, 0, 1), new(0, 0, 0), new(2, 0, 0) });
+        Assert.All(Tiles.GroupBy(u => u.Type), g => Assert.True(g.Count() % 2 == 0));
     }
 
     [Fact]
@@ -102,6 +106,18 @@ public class BoardTests : GameTest
         Assert.True(StagePanel.mIsUseSkill);
         MatchPair();
         Assert.Equal(6, Tiles.Count);
+
+        // Restarting while a pair flies leaves no flight behind: the next pair lands and undoes.
+        MatchPair(false);
+        Click("UIStagePanel", "BtnGame");
+        Click("UIMenuPanel", "BtnRestart");
+        Host.Wait(0.8f);
+        var (a, b) = FreePair();
+        MatchPair();
+        Assert.Same(Field<Transform>(Host.Stage, "mFoodDropPos"), a.transform.parent);
+        Click("UIStagePanel", "BtnUndo");
+        Host.Wait(0.6f);
+        Assert.Equal(8, Tiles.Count);
     }
 
     [Fact]
@@ -178,6 +194,7 @@ public class BoardTests : GameTest
     public void CrashThreeAndReshuffleSkills()
     {
         OpenStage(4);
+        EventMgr.Notify(EventMgr.Event.ShowOrHideCanvas, 2, true);
         EventMgr.Notify(EventMgr.Event.ShowOrHideCanvas, 2, true);
         Host.Wait(3.5f);
         Assert.Equal(10, Tiles.Count);

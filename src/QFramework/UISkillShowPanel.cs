@@ -51,13 +51,12 @@ namespace QFramework
         }
 
         /// <summary>
-        /// Slides out to x 800 and passes itself as the callback, so each finished move starts
-        /// another; only StopAnim in OnClose ends the chain.
+        /// Slides out to x 800, then closes the panel.
         /// </summary>
         private void ShowCallBack(params object[] arg)
         {
             AnimSystem.UguiMove(Show.gameObject, null, new Vector3(800f, 185f), 0.5f,
-                0f, InterpType.InQuart, false, RepeatType.Once, -1, ShowCallBack);
+                0f, InterpType.InQuart, false, RepeatType.Once, -1, _ => CloseSelf());
         }
 
         protected override void OnOpen(IUIData uiData)

@@ -91,9 +91,10 @@ namespace QFramework
 
 		protected override void OnClose()
 		{
-			// The repeating timer is named so that it can be destroyed here. If it kept running,
-			// it would fade a label that no longer exists.
+			// The delayed show and the repeating timer are named so that they can be destroyed
+			// here. If they kept running, they would touch a label that no longer exists.
 			AnimSystem.StopAnim(LabelTap.gameObject);
+			Timer.DestroyTimer("showLabelTap");
 			Timer.DestroyTimer("chongfu");
 		}
 
