@@ -288,7 +288,7 @@ public partial class StageManager : MonoBehaviour
         m_unitScripts_CanTap = new List<UnitView>();
         m_unitScriptsForGuide = new List<UnitView>();
         m_unitCrashedStack = new System.Collections.Stack();
-        m_didiCarQueue = new Queue<Transform>();
+        m_didiCarQueue?.Clear();
         mFlyingNum = 0;
         mStageOffset = transform.Find("Offset");
 

@@ -112,7 +112,7 @@ public class BoardTests : GameTest
         Click("UIStagePanel", "BtnGame");
         Click("UIMenuPanel", "BtnRestart");
         Host.Wait(0.8f);
-        var (a, b) = FreePair();
+        var (a, _) = FreePair();
         MatchPair();
         Assert.Same(Field<Transform>(Host.Stage, "mFoodDropPos"), a.transform.parent);
         Click("UIStagePanel", "BtnUndo");
