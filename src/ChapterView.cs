@@ -85,7 +85,7 @@ public class ChapterView : MonoBehaviour
             for (int i = 0, iMax = levelList.Count; i < iMax; i++)
             {
                 int star = 0;
-                if (BaseSingleton<UserDataManager>.instance.LevelStarDic.TryGetValue(levelList[i], out star))
+                if (UserDataManager.instance.LevelStarDic.TryGetValue(levelList[i], out star))
                 {
                     num += star;
                 }

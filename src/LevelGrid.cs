@@ -25,7 +25,7 @@ public class LevelGrid : MonoBehaviour
     public void LoadLevelByCurLevel(int curLevel = -1)
     {
         if (curLevel == -1)
-            curLevel = BaseSingleton<UserDataManager>.instance.GetCurLevel();
+            curLevel = UserDataManager.instance.GetCurLevel();
         LoadLevelsByPage((curLevel - 1) / (w * h));
     }
 
@@ -53,7 +53,7 @@ public class LevelGrid : MonoBehaviour
             // hidden.
             item.gameObject.SetActive(num < totalCount);
             if (item.gameObject.activeSelf)
-                itemView.UpdateLevelView(num + 1 , num + 1, num + 1 > BaseSingleton<UserDataManager>.instance.GetCurLevel());
+                itemView.UpdateLevelView(num + 1 , num + 1, num + 1 > UserDataManager.instance.GetCurLevel());
             itemView.SetLevelGrid(this);
             num++;
         }
@@ -79,7 +79,7 @@ public class LevelGrid : MonoBehaviour
                 l_levelObject.transform.localScale = Vector3.one;
                 StageItem stageItem = stagegconfig.GetItemByKey(m_levelIds[i]);
                 LevelView l_levelView = l_levelObject.GetComponent<LevelView>();
-                l_levelView.UpdateLevelView(stageItem.Level , stageItem.ID, stageItem.ID > BaseSingleton<UserDataManager>.instance.GetCurLevel());
+                l_levelView.UpdateLevelView(stageItem.Level , stageItem.ID, stageItem.ID > UserDataManager.instance.GetCurLevel());
                 l_levelView.SetLevelGrid(this);
             }
             else

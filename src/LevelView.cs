@@ -53,7 +53,7 @@ public class LevelView : MonoBehaviour
         }
         int starValue = 0;
         // With no star record the value stays 0 and all three stars are off.
-        BaseSingleton<UserDataManager>.instance.LevelStarDic.TryGetValue(m_configId, out starValue);
+        UserDataManager.instance.LevelStarDic.TryGetValue(m_configId, out starValue);
         starLight_1.gameObject.SetActive(starValue >= 1);
         starLight_2.gameObject.SetActive(starValue >= 2);
         starLight_3.gameObject.SetActive(starValue >= 3);
@@ -71,7 +71,7 @@ public class LevelView : MonoBehaviour
         //查找通关最短时间
         bestTime.text = string.Empty;
         int lessTime = 0;
-        BaseSingleton<UserDataManager>.instance.LevelBestScoreDic.TryGetValue(configId, out lessTime);
+        UserDataManager.instance.LevelBestScoreDic.TryGetValue(configId, out lessTime);
         // 0 counts as no recorded time, and the text stays empty.
         if (lessTime != 0)
         {

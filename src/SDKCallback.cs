@@ -21,7 +21,7 @@ public class SDKCallback : MonoBehaviour
         Debug.Log("SDKManager OnPaySuccess ProductId = " + result.productId);
         if (result.productId == "remove.ad")
         {
-            BaseSingleton<UserDataManager>.instance.RemoveAd = 1;
+            UserDataManager.instance.RemoveAd = 1;
         }
     }
     public void OnQuerySubsProducts(string data)
@@ -39,9 +39,9 @@ public class SDKCallback : MonoBehaviour
     {
         Debug.Log("SDKManager OnRewardVideoComplete");
 
-        BaseSingleton<SDKManager>.instance.UserPropertyClick("user_rvc", ++BaseSingleton<UserDataManager>.instance.CallbackVideoNum);
+        SDKManager.instance.UserPropertyClick("user_rvc", ++UserDataManager.instance.CallbackVideoNum);
 
-        switch (BaseSingleton<SDKManager>.instance.rewardVideoType) 
+        switch (SDKManager.instance.rewardVideoType) 
         {
             case RewardVideoType.dayReward:
                 Debug.Log("SDKManager OnRewardVideoComplete_dayReward");
@@ -50,27 +50,27 @@ public class SDKCallback : MonoBehaviour
             case RewardVideoType.gameOver:
                 Debug.Log("SDKManager OnRewardVideoComplete_gameOver");
                 EventMgr.Notify<bool>(EventDefine.OnRewardVideoComplete_gameOver, false);
-                BaseSingleton<SDKManager>.instance.SendPointClick("play_rv", new play_rv_point()
+                SDKManager.instance.SendPointClick("play_rv", new play_rv_point()
                 {
-                    level_num = BaseSingleton<UserDataManager>.instance.CurViewStageId,
+                    level_num = UserDataManager.instance.CurViewStageId,
                     from = "shuffle"
                 });
                 break;
             case RewardVideoType.noItem:
                 Debug.Log("SDKManager OnRewardVideoComplete_noItem");
                 EventMgr.Notify(EventDefine.OnRewardVideoComplete_noItem);
-                BaseSingleton<SDKManager>.instance.SendPointClick("play_rv", new play_rv_point()
+                SDKManager.instance.SendPointClick("play_rv", new play_rv_point()
                 {
-                    level_num = BaseSingleton<UserDataManager>.instance.CurViewStageId,
+                    level_num = UserDataManager.instance.CurViewStageId,
                     from = "add_hint"
                 });
                 break;
             case RewardVideoType.dayStage:
                 Debug.Log("SDKManager OnRewardVideoComplete_dayStage");
                 EventMgr.Notify(EventDefine.OnRewardVideoComplete_dayStage);
-                BaseSingleton<SDKManager>.instance.SendPointClick("play_rv", new play_rv_point()
+                SDKManager.instance.SendPointClick("play_rv", new play_rv_point()
                 {
-                    level_num = ConfigManager.StageConfig.GetIdByDateTime(BaseSingleton<UserDataManager>.instance.CurDaily_DateTime),
+                    level_num = ConfigManager.StageConfig.GetIdByDateTime(UserDataManager.instance.CurDaily_DateTime),
                     from = "daily"
                 });
                 break;

@@ -98,7 +98,7 @@ public class SDKManager : BaseSingleton<SDKManager>
     public void RewardVideoClick(RewardVideoType type)
     {
         Debuger.Log("RewardVideoClick");
-        UserPropertyClick("user_rv", ++BaseSingleton<UserDataManager>.instance.ClickVideoNum);
+        UserPropertyClick("user_rv", ++UserDataManager.instance.ClickVideoNum);
         if (IsVideoFill())
         {
             jo.Call("showRewardVideo");
@@ -112,16 +112,16 @@ public class SDKManager : BaseSingleton<SDKManager>
     //插屏视频
     public void InterstitalVideoClick()
     {
-        if (BaseSingleton<UserDataManager>.instance.CurViewStageId <= 1)
+        if (UserDataManager.instance.CurViewStageId <= 1)
         {
             return;
         }
-        if (BaseSingleton<UserDataManager>.instance.RemoveAd == 1)
+        if (UserDataManager.instance.RemoveAd == 1)
         {
             return;
         }
         Debuger.Log("InterstitalVideoClick");
-        UserPropertyClick("user_int", ++BaseSingleton<UserDataManager>.instance.ShowInterstitalVideoNum);
+        UserPropertyClick("user_int", ++UserDataManager.instance.ShowInterstitalVideoNum);
         if (jo == null)
         {
             return;

@@ -52,7 +52,7 @@ public class UnitView : MonoBehaviour
         Y = y;
         Z = z;
         IsDestoryed = false;
-        curFrontId = BaseSingleton<UserDataManager>.instance.FrontStyleId;
+        curFrontId = UserDataManager.instance.FrontStyleId;
         EventMgr.Register<int>(EventDefine.CHANGE_FRONTSTYLE, OnChangeFrontStyle);
     }
     internal void Init(float x, float y, float z)
@@ -202,7 +202,7 @@ public class UnitView : MonoBehaviour
     {
         ResetUnit();
 
-        if (BaseSingleton<UserDataManager>.instance.IsHighLight)
+        if (UserDataManager.instance.IsHighLight)
         {
             mMask.gameObject.SetActive(!isCanTap);
         }

@@ -125,7 +125,7 @@ namespace QFramework
 			});
 			BtnAds.onClick.AddListener(() => {
 				AudioManager.Instance.Play("clickBtn");
-				BaseSingleton<SDKManager>.instance.GooglePayClick();
+				SDKManager.instance.GooglePayClick();
 			});
     }
 		protected override void OnOpen(IUIData uiData)

@@ -41,7 +41,7 @@ namespace QFramework
 			HttpManager.Instance.HttpGet(HTTPTYPE.FlushPlayer);
 			// Counted once per opening of this panel, so each appearance records one death on the
 			// current stage.
-			BaseSingleton<UserDataManager>.instance.CurStageDeathNum++;
+			UserDataManager.instance.CurStageDeathNum++;
 			// Rotates 36000 degrees over 3000 seconds, a steady 12 degrees per second, played
 			// once.
 			AnimSystem.Rotate(Ray.gameObject, Vector3.zero, new Vector3(0,0,36000), 3000f, repeatType: RepeatType.Once);
@@ -57,17 +57,17 @@ namespace QFramework
 				{
 					 stageItem = mData.stageItemConfig
 				});
-				var stageValue = BaseSingleton<UserDataManager>.instance.CurViewStageId;
+				var stageValue = UserDataManager.instance.CurViewStageId;
 				AudioManager.Instance.Play("clickBtn");
 				EventMgr.Notify(EventType.CurShowUI);
-				BaseSingleton<UserDataManager>.instance.StaticData_gamePlayed += 1;
+				UserDataManager.instance.StaticData_gamePlayed += 1;
 				// Closing without watching the video counts a played game and resets the win
 				// streak.
-				BaseSingleton<UserDataManager>.instance.StaticData_winStreak = 0;
+				UserDataManager.instance.StaticData_winStreak = 0;
 			});
 			BtnAds.onClick.AddListener(()=> {
 				AudioManager.Instance.Play("clickBtn");
-				BaseSingleton<SDKManager>.instance.RewardVideoClick(RewardVideoType.gameOver);
+				SDKManager.instance.RewardVideoClick(RewardVideoType.gameOver);
 			});
 		}
 

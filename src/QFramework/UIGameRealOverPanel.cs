@@ -38,7 +38,7 @@ namespace QFramework
 			mData = uiData as UIGameRealOverPanelData ?? new UIGameRealOverPanelData();
 			// Reads mData.stageItem.ID, so this panel must be opened with data carrying a stage
 			// item.
-			BaseSingleton<SDKManager>.instance.SendPointClick("failure_amt", new failure_amt_point()
+			SDKManager.instance.SendPointClick("failure_amt", new failure_amt_point()
 				{
 					level_num = mData.stageItem.ID
 				});
@@ -54,13 +54,13 @@ namespace QFramework
 				AudioManager.Instance.Play("clickBtn");
 				CloseSelf();
 				UIMgr.ClosePanel<UIStagePanel>();
-				var isInDaliy = BaseSingleton<UserDataManager>.instance.IsNowInDaliy;
+				var isInDaliy = UserDataManager.instance.IsNowInDaliy;
                 // In daily mode the next stage opens after a 0.1 second timer rather than
                 // immediately; otherwise the level grid is shown.
                 if (isInDaliy)
 				{
 					Timer.AddTimer(0.1f, true, 1, "delayOpenNextStage", (__) => {
-						EventMgr.Notify(EventType.OpenStageNow, BaseSingleton<UserDataManager>.instance.GetCurLevel(), false,false);
+						EventMgr.Notify(EventType.OpenStageNow, UserDataManager.instance.GetCurLevel(), false,false);
 					});
 				}
 				else

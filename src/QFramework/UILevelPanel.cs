@@ -61,7 +61,7 @@ namespace QFramework
         protected override void OnInit(IUIData uiData)
         {
             mData = uiData as UILevelPanelData ?? new UILevelPanelData();
-			StarNum.text = string.Empty + BaseSingleton<UserDataManager>.instance.GetStarNum();
+			StarNum.text = string.Empty + UserDataManager.instance.GetStarNum();
 			var chapterId = 1;
 			levelGridScript = this.LevelGrid.GetComponent<global::LevelGrid>();
 			// With an explicit level list the given chapterId is used; otherwise the chapter
@@ -73,7 +73,7 @@ namespace QFramework
 			}
 			else
 			{
-				var curStageConfigId = BaseSingleton<UserDataManager>.instance.CurViewStageId;
+				var curStageConfigId = UserDataManager.instance.CurViewStageId;
 				// The chapter id is computed twice from the same stage id, so both lookups give
 				// the same chapter.
 				levelGridScript.GenerateLevels(ConfigManager.StageConfig.ChapterDic[ConfigManager.StageConfig.GetChapterIdByConfigId(curStageConfigId)]);
@@ -82,7 +82,7 @@ namespace QFramework
 			var cc = ConfigManager.ChapterConfig.GetItemByKey(chapterId);
 			Name.text = cc.Name;
 			// Requests the bottom banner every time this panel is initialised.
-			BaseSingleton<SDKManager>.instance.BannerClick("bottom");
+			SDKManager.instance.BannerClick("bottom");
 		}
 		private void Update()
 		{
@@ -105,7 +105,7 @@ namespace QFramework
 		}
 		void OnStarNumChange()
         {
-			StarNum.text = string.Empty + BaseSingleton<UserDataManager>.instance.GetStarNum();
+			StarNum.text = string.Empty + UserDataManager.instance.GetStarNum();
 		}
         protected override void OnOpen(IUIData uiData)
         {
