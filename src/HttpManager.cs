@@ -58,7 +58,7 @@ public class HttpManager : MonoBehaviour
         {
             if (error == null)
             {
-                EventMgr.Notify((int)EventType.UpdateData);
+                EventMgr.Notify(EventType.UpdateData);
             }
             else
             {

@@ -242,13 +242,13 @@ public class UnitView : MonoBehaviour
 
         AnimSystem.BezierMove(this.gameObject, toPos, path
             , time, InterpType.InExpo, RepeatType.Once, true, PathType.Bezier2,
-            new AnimCallBack((ojbs) =>
+            (ojbs) =>
             {
                 if (callBack != null)
                 {
                     callBack(this.transform, centerPos, offsetPos);
                 }
-            }));
+            });
     }
 
     //下落
@@ -266,14 +266,14 @@ public class UnitView : MonoBehaviour
         float euler = 10f;
 
         AnimSystem.Rotation(this.gameObject, default, Quaternion.Euler(new Vector3(0, 0, euler)), t / 4f, 0f, true, InterpType.Default, false, RepeatType.Once, -1,
-            new AnimCallBack((objs) =>
+            (objs) =>
             {
                 AnimSystem.Rotation(this.gameObject, default, Quaternion.Euler(new Vector3(0, 0, -euler)), t / 2f, 0f, true, InterpType.Default, false, RepeatType.Once, -1,
-                    new AnimCallBack((arg1) =>
+                    (arg1) =>
                     {
                         AnimSystem.Rotation(this.gameObject, default, Quaternion.Euler(new Vector3(0, 0, 0)), t / 4f, 0f, true, InterpType.Default, false, RepeatType.Once, -1);
-                    }));
-            }));
+                    });
+            });
     }
 
     public void OnTapChangeState(bool isChecking)

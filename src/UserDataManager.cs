@@ -88,7 +88,7 @@ public class UserDataManager : BaseSingleton<UserDataManager>
     {
         m_data.starNum += num;
         Save();
-        EventMgr.Notify((int)EventType.StarNumChange);
+        EventMgr.Notify(EventType.StarNumChange);
     }
     #endregion
 

@@ -63,7 +63,7 @@ namespace QFramework
 			mData = uiData as UIGameBeginPanelData ?? new UIGameBeginPanelData();
 			// Unregistered in OnClose; without that, a later UpdateData event would invoke Play on
 			// a closed panel.
-			EventMgr.Register((int)EventType.UpdateData, OnServerSuc);
+			EventMgr.Register(EventType.UpdateData, OnServerSuc);
 
 			BtnSetting.gameObject.SetActive(mData.isShowBtns);
 			LoadingSuc.gameObject.SetActive(mData.isShowBtns);
@@ -139,7 +139,7 @@ namespace QFramework
 		}
 		protected override void OnClose()
 		{
-			EventMgr.Unregister((int)EventType.UpdateData, OnServerSuc);
+			EventMgr.Unregister(EventType.UpdateData, OnServerSuc);
 			Timer.DestroyTimer("LogoOnce");
 			Timer.DestroyTimer("LogoLoop");
 			AnimSystem.StopAnim(LoadingSuc.gameObject);

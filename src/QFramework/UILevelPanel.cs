@@ -101,7 +101,7 @@ namespace QFramework
 			});
 			// Registered here and unregistered in OnClose, so the star count updates only while
 			// the panel is open.
-			EventMgr.Register((int)EventType.StarNumChange, OnStarNumChange);
+			EventMgr.Register(EventType.StarNumChange, OnStarNumChange);
 		}
 		void OnStarNumChange()
         {
@@ -121,7 +121,7 @@ namespace QFramework
 			// Level items are destroyed on close so the next opening regenerates the grid from
 			// scratch.
 			LevelGrid.GetComponent<global::LevelGrid>().ClearAllChild();
-			EventMgr.Unregister((int)EventType.StarNumChange, OnStarNumChange);
+			EventMgr.Unregister(EventType.StarNumChange, OnStarNumChange);
 		}
 
 		protected override void ClearUIComponents()

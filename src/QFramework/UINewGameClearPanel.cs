@@ -124,7 +124,7 @@ namespace QFramework
             CurTime.text = curTimestr;
 
             UserDataManager.instance.GamingTimeAll += (int)panel.mTime;
-            SDKManager.instance.UserPropertyClick("user_time", (int)(UserDataManager.instance.GamingTimeAll / 60));
+            SDKManager.instance.UserPropertyClick("user_time", UserDataManager.instance.GamingTimeAll / 60);
             // Stars: 1 for clearing, +1 if no skill was used, +1 if also no skill and mTime <=
             // mStarTime. The range is 1 to 3, and a skill always gives exactly 1.
             int star = 1;
