@@ -157,8 +157,7 @@ public class SDKManager : BaseSingleton<SDKManager>
         }
         string jsonPoint = JsonUtility.ToJson(point);
 
-        string jsonKey = key;
-        jo.Call("sendPointEvent", jsonKey, jsonPoint);
+        jo.Call("sendPointEvent", key, jsonPoint);
     }
     //用户属性打点
     public void UserPropertyClick(string key, int level)

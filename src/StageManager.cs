@@ -827,11 +827,10 @@ public partial class StageManager : MonoBehaviour
         var endPos = mFoodDropPos.position - offset;
         var endPos2 = endPos;
         endPos2.z = mFoodDropPos.position.z;
-        var tempNT_Car = m_didiCarQueue.Peek();
 
         // The first tile to arrive positions the empty carrier. The second one fills it and sends
         // it off.
-        if (tempNT_Car.childCount == 0)
+        if (m_didiCarQueue.Peek().childCount == 0)
         {
             m_didiCarQueue.Peek().position = clone.transform.position;
         }
@@ -1072,12 +1071,11 @@ public partial class StageManager : MonoBehaviour
         // mUseSkillToCrashDelayTime intervals. Each one re-searches for a tappable pair.
         Timer.AddTimer(1f, false, 1, "SkillShow", _ =>
         {
-            float delayTime = mUseSkillToCrashDelayTime;
             FindAndCrashA_PairUnit();
-            Timer.AddTimer(delayTime, true, 1, "useSkillToCrashThree1", a =>
+            Timer.AddTimer(mUseSkillToCrashDelayTime, true, 1, "useSkillToCrashThree1", a =>
             {
                 FindAndCrashA_PairUnit();
-                Timer.AddTimer(delayTime, true, 1, "useSkillToCrashThree2", b =>
+                Timer.AddTimer(mUseSkillToCrashDelayTime, true, 1, "useSkillToCrashThree2", b =>
                 {
                     FindAndCrashA_PairUnit();
                 });

@@ -76,18 +76,13 @@ namespace QFramework
 			}
 			else
 			{
-				var playRect = BtnPlay.transform;
 				// Buttons are reset to full scale because OnClose stops their animations, which
 				// may leave them at a partial scale.
-				playRect.localScale = Vector3.one;
-				var playRect1 = BtnLevels.transform;
-				playRect1.localScale = Vector3.one;
-				var playRect2 = BtnSetting.transform;
-				playRect2.localScale = Vector3.one;
-				var playRect3 = BgBtnAds.transform;
-				playRect3.localScale = Vector3.one;
-				var playRect4 = BgBtnFollowing.transform;
-				playRect4.localScale = Vector3.one;
+				BtnPlay.transform.localScale = Vector3.one;
+				BtnLevels.transform.localScale = Vector3.one;
+				BtnSetting.transform.localScale = Vector3.one;
+				BgBtnAds.transform.localScale = Vector3.one;
+				BgBtnFollowing.transform.localScale = Vector3.one;
 			}
 			// Timer names are reused in OnClose to destroy them, so they must match exactly.
 			Timer.AddTimer(mDelayTime, false, 1, "LogoOnce", (objects) => {

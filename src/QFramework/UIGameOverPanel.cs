@@ -57,7 +57,6 @@ namespace QFramework
 				{
 					 stageItem = mData.stageItemConfig
 				});
-				var stageValue = UserDataManager.instance.CurViewStageId;
 				AudioManager.Instance.Play("clickBtn");
 				EventMgr.Notify(EventType.CurShowUI);
 				UserDataManager.instance.StaticData_gamePlayed += 1;

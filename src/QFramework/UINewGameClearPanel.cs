@@ -391,7 +391,6 @@ namespace QFramework
 
         protected override void OnOpen(IUIData uiData)
         {
-            var item = mData.stageItem;
         }
 
         protected override void OnShow()
