@@ -43,7 +43,7 @@ public partial class StageManager : MonoBehaviour
     readonly int mNeedGuideStepNum = 2;
     readonly float mUnitPosZAdd = -0.004f;
 
-    readonly Vector2 mFloorPosOffer = new Vector2(0.087f, -0.151f);
+    readonly Vector2 mFloorPosOffset = new Vector2(0.087f, -0.151f);
     readonly Vector3 mFarawayPos = new Vector3(10000f, 0, 0);
     readonly Vector3 mBezierOffset = new Vector3(3, 0, 0);
 
@@ -392,7 +392,7 @@ public partial class StageManager : MonoBehaviour
             m_cardFaceDic[tempFaceId] = tempFaceNum;
         }
 
-        var m_originUnitScriptsForCrash = new List<UnitView>(m_unitScriptsForCrash.ToArray());
+        var originUnitScriptsForCrash = new List<UnitView>(m_unitScriptsForCrash.ToArray());
 
        //决赛圈重的问题
        if(m_unitScriptsForCrash.Count == 2)
@@ -463,7 +463,7 @@ public partial class StageManager : MonoBehaviour
 
         // The deal consumed m_unitScriptsForCrash, so the list is restored from the copy before
         // play.
-        m_unitScriptsForCrash = new List<UnitView>(m_originUnitScriptsForCrash.ToArray());
+        m_unitScriptsForCrash = new List<UnitView>(originUnitScriptsForCrash.ToArray());
 
         AllUnitShowEffect(m_unitScriptsForCrash);
 
@@ -504,22 +504,22 @@ public partial class StageManager : MonoBehaviour
 
         for (int i = 0, max = unitPos.Count; i < max; i++)
         {
-            var stage = unitPos[i];
+            var pos = unitPos[i];
             // Only entries with a non-negative layer become units. m_remainUnitNum counts just
             // those.
-            if (stage.z >= 0)
+            if (pos.z >= 0)
             {
                 var curGo = Instantiate(UnitPrefab);
                 curGo.transform.SetParent(mStageOffset);
-                var newFloorPosOffer = mFloorPosOffer * stage.z;
+                var floorPosOffset = mFloorPosOffset * pos.z;
                 // Grid coordinates are in half-tile steps, which is why they are multiplied by
-                // half the tile size. Each layer is shifted by mFloorPosOffer. For example, x 4, y
+                // half the tile size. Each layer is shifted by mFloorPosOffset. For example, x 4, y
                 // -2, z 1 gives local x 1.81 - 0.087 = 1.723 and local y -1.294 + 0.151 = -1.143.
                 // Local z is -1 + i * -0.004, so within a layer later units draw in front.
-                curGo.transform.localPosition = new Vector3(stage.x * m_unitWidth / 2f - newFloorPosOffer.x, stage.y * m_unitHeight / 2f - newFloorPosOffer.y, -stage.z + i * mUnitPosZAdd);
+                curGo.transform.localPosition = new Vector3(pos.x * m_unitWidth / 2f - floorPosOffset.x, pos.y * m_unitHeight / 2f - floorPosOffset.y, -pos.z + i * mUnitPosZAdd);
                 curGo.transform.localScale = Vector3.one;//前提上一个scale必须是1 ，我干脆直接重设
                 var tempUnitScript = curGo.GetComponent<UnitView>();
-                tempUnitScript.Init(stage.x, stage.y, stage.z);
+                tempUnitScript.Init(pos.x, pos.y, pos.z);
                 tempUnitScript.SetStageManager(this);
                 m_unitScripts.Add(tempUnitScript);
                 m_remainUnitNum++;
@@ -740,8 +740,8 @@ public partial class StageManager : MonoBehaviour
         OnTapUnitB.transform.localPosition = new Vector3(OnTapUnitB.transform.localPosition.x, OnTapUnitB.transform.localPosition.y, -10);
 
         //确定移动路线
-        var centerGlobal = (OnTapUnitA.transform.localPosition + OnTapUnitB.transform.localPosition) / 2;
-        var centerGlboalWorld = (OnTapUnitA.transform.position + OnTapUnitB.transform.position) / 2;
+        var centerLocal = (OnTapUnitA.transform.localPosition + OnTapUnitB.transform.localPosition) / 2;
+        var centerWorld = (OnTapUnitA.transform.position + OnTapUnitB.transform.position) / 2;
         Vector3 endAD = Vector3.zero;
         Vector3 endBD = Vector3.zero;
 
@@ -751,7 +751,7 @@ public partial class StageManager : MonoBehaviour
         var oriBPos = OnTapUnitB.transform.localPosition;
         // The tile on the left swings out to the left and ends half a tile left of centre; the
         // other mirrors it. The tile pushed 0.5 back draws behind its partner during the meet.
-        if (oriAPos.x <= centerGlobal.x)
+        if (oriAPos.x <= centerLocal.x)
         {
             oriAPos = oriAPos - mBezierOffset;
             oriBPos = oriBPos + mBezierOffset;
@@ -777,8 +777,8 @@ public partial class StageManager : MonoBehaviour
         // Incremented before the tweens start and decremented by 2 in DropInAnimCallBack when the
         // pair lands.
         mFlyingNum += 2;
-        OnTapUnitA.ShowTween_Meet(centerGlboalWorld, centerGlobal + endAD, endAD * mFoodDropPos.localScale.x, oriAPos, mMeetTime, MeetAnimCallBack);
-        OnTapUnitB.ShowTween_Meet(centerGlboalWorld, centerGlobal + endBD, endBD * mFoodDropPos.localScale.x, oriBPos, mMeetTime, MeetAnimCallBack);
+        OnTapUnitA.ShowTween_Meet(centerWorld, centerLocal + endAD, endAD * mFoodDropPos.localScale.x, oriAPos, mMeetTime, MeetAnimCallBack);
+        OnTapUnitB.ShowTween_Meet(centerWorld, centerLocal + endBD, endBD * mFoodDropPos.localScale.x, oriBPos, mMeetTime, MeetAnimCallBack);
         OnTapUnitA = null;
         OnTapUnitB = null;
     }
@@ -875,10 +875,10 @@ public partial class StageManager : MonoBehaviour
         // This counter falls only when a pair lands. ClearOrOver uses it, unlike m_remainUnitNum,
         // which falls at tap time.
         m_remainUnitNum_tweenCallBack -= 2;
-        var tempNT_Car = arg[0] as Transform;
+        var tempDiDiCar = arg[0] as Transform;
         var index = (int)arg[1];
-        var clone1 = tempNT_Car.GetChild(1);
-        var clone2 = tempNT_Car.GetChild(0);
+        var clone1 = tempDiDiCar.GetChild(1);
+        var clone2 = tempDiDiCar.GetChild(0);
         clone1.parent = mFoodDropPos;
         clone2.parent = mFoodDropPos;
         // Later drops get a smaller local z, for example index 3 gives +397. This keeps each
@@ -887,7 +887,7 @@ public partial class StageManager : MonoBehaviour
         clone2.localPosition = clone2.localPosition + new Vector3(0, 0, (400 + -index));
         // The carrier is destroyed a second later, after both tiles have been reparented out of
         // it.
-        Destroy(tempNT_Car.gameObject, 1f);
+        Destroy(tempDiDiCar.gameObject, 1f);
         ClearOrOver();
 
         mFlyingNum -= 2;
@@ -1051,7 +1051,7 @@ public partial class StageManager : MonoBehaviour
         {
             // Only one game-over panel is scheduled while none is open, and it opens after 0.3
             // seconds.
-            Timer.AddTimer(0.3f, false, 1, "sadfasdf", ___ =>
+            Timer.AddTimer(0.3f, false, 1, "showGameOver", ___ =>
             {
                 UIMgr.OpenPanel<UIGameOverPanel>(new UIGameOverPanelData() { stageItemConfig = m_stageItemConfig }, needAddToFirstList: true);
             });
