@@ -55,21 +55,20 @@ public class ChapterView : MonoBehaviour
         m_chapterId = chapterId;
         m_levelIds = levelIds;
         ChapterItem cItem = ConfigManager.ChapterConfig.GetItemByKey(m_chapterId);
-        // isUnlock holds the negation of IsUnlock(). When it is set, the "_1" name sprite and the
-        // lock show and the percent text is blank.
-        bool isUnlock = !IsUnlock();
+        // When isLock is set, the "_1" name sprite and the lock show and the percent text is blank.
+        bool isLock = !IsUnlock();
         // Percent of the maximum stars, three per level. For example, 7 stars over 4 levels gives
         // 7*100/12 = 58.
         int percent = (int)(1.0f * GetAllStarNumByChapter(chapterId) * 100 / (ConfigManager.StageConfig.ChapterDic[chapterId].Count * 3));
-        namePic.sprite = ResManager.LoadSprite(isUnlock ? cItem.Resourse + "_1" : cItem.Resourse);
+        namePic.sprite = ResManager.LoadSprite(isLock ? cItem.Resourse + "_1" : cItem.Resourse);
         namePic.SetNativeSize();
         // Only the text is capped at 100. The slider gets the raw ratio and keeps it within its
         // own range.
-        stateText.text = isUnlock ? string.Empty : ((percent > 100 ? 100 : percent) + "%");
+        stateText.text = isLock ? string.Empty : ((percent > 100 ? 100 : percent) + "%");
         slider.value = percent / 100f;
         starNumText.text = string.Format("{0}/{1}", GetAllStarNumByChapter(chapterId), (ConfigManager.StageConfig.ChapterDic[chapterId].Count * 3));
-        lockTrs.gameObject.SetActive(isUnlock);
-        starNumText.transform.parent.gameObject.SetActive(!isUnlock);
+        lockTrs.gameObject.SetActive(isLock);
+        starNumText.transform.parent.gameObject.SetActive(!isLock);
         iconPic.texture = m_chapterGrid.GetTexByChapterId(chapterId);
     }
 

@@ -63,21 +63,21 @@ public class LevelGrid : MonoBehaviour
     /// Appends one tile per id without clearing existing children, numbered by the config's Level.
     /// A null list adds nothing.
     /// </summary>
-    internal void GenerateLevels(List<int> m_levelIds = null)
+    internal void GenerateLevels(List<int> levelIds = null)
     {
-        Stage stagegconfig = ConfigManager.StageConfig;
-        if (m_levelIds == null)
+        Stage stageConfig = ConfigManager.StageConfig;
+        if (levelIds == null)
         {
             return;
         }
-        for (int i = 0, iMax = m_levelIds.Count; i < iMax; i++)
+        for (int i = 0, iMax = levelIds.Count; i < iMax; i++)
         {
             if (levelPrefab != null)
             {
                 GameObject l_levelObject = GameObject.Instantiate(levelPrefab);
                 l_levelObject.transform.SetParent(transform);
                 l_levelObject.transform.localScale = Vector3.one;
-                StageItem stageItem = stagegconfig.GetItemByKey(m_levelIds[i]);
+                StageItem stageItem = stageConfig.GetItemByKey(levelIds[i]);
                 LevelView l_levelView = l_levelObject.GetComponent<LevelView>();
                 l_levelView.UpdateLevelView(stageItem.Level , stageItem.ID, stageItem.ID > UserDataManager.instance.GetCurLevel());
                 l_levelView.SetLevelGrid(this);

@@ -45,10 +45,10 @@ public class LevelView : MonoBehaviour
         {
             // Two digits: tens, then units, so 27 uses pictures 2 and 7. levelNumPics needs the
             // ten digits 0 to 9, and levels must stay below 100.
-            int lower = m_myLevel / 10;
-            int small = m_myLevel % 10;
-            levelNumPic1.texture = levelNumPics[lower];
-            levelNumPic2.texture = levelNumPics[small];
+            int tens = m_myLevel / 10;
+            int ones = m_myLevel % 10;
+            levelNumPic1.texture = levelNumPics[tens];
+            levelNumPic2.texture = levelNumPics[ones];
             levelNumPic2.gameObject.SetActive(true);
         }
         int starValue = 0;

@@ -160,14 +160,14 @@ public class SDKManager : BaseSingleton<SDKManager>
         jo.Call("sendPointEvent", key, jsonPoint);
     }
     //用户属性打点
-    public void UserPropertyClick(string key, int level)
+    public void UserPropertyClick(string key, int value)
     {
         Debuger.Log("UserPropertyClick");
         if (jo == null)
         {
             return;
         }
-        jo.Call("setUserProperty", key, level.ToString());
+        jo.Call("setUserProperty", key, value.ToString());
     }
 
 

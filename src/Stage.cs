@@ -127,15 +127,15 @@ public class Stage
 
     public DateTime GetDateTimeById(int id)
     {
-        DateTime str = BeginTime;
+        DateTime date = BeginTime;
         int diff = id - DayStageBeginId;
         // IDs at or below DayStageBeginId all map to BeginTime. Example: 10031 gives BeginTime
         // plus 30 days.
         if (diff > 0)
         {
-            str = BeginTime.AddDays(diff);
+            date = BeginTime.AddDays(diff);
         }
-        return str;
+        return date;
     }
 
     public int GetIdByDateTime(DateTime date)

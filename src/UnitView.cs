@@ -81,9 +81,9 @@ public class UnitView : MonoBehaviour
     {
         Z = z;
     }
-    public void SetStageManager(StageManager gameManager)
+    public void SetStageManager(StageManager stageManager)
     {
-        m_stageManager = gameManager;
+        m_stageManager = stageManager;
     }
     private void OnDestroy()
     {

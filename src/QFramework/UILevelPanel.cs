@@ -79,8 +79,8 @@ namespace QFramework
 				levelGridScript.GenerateLevels(ConfigManager.StageConfig.ChapterDic[ConfigManager.StageConfig.GetChapterIdByConfigId(curStageConfigId)]);
 				chapterId = ConfigManager.StageConfig.GetChapterIdByConfigId(curStageConfigId);
 			}
-			var cc = ConfigManager.ChapterConfig.GetItemByKey(chapterId);
-			Name.text = cc.Name;
+			var chapterItem = ConfigManager.ChapterConfig.GetItemByKey(chapterId);
+			Name.text = chapterItem.Name;
 			// Requests the bottom banner every time this panel is initialised.
 			SDKManager.instance.BannerClick("bottom");
 		}

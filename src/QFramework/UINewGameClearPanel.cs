@@ -216,22 +216,22 @@ namespace QFramework
                 bool isCanGoTake = true;
                 // The reward row shows the block of 5 levels holding item.Level: level 7 gives
                 // (6/5)*5+1 = 6, so levels 6 to 10. Reward needs at least 5 children.
-                var MaxCanTakeLevel = (item.Level - 1) / 5;
-                var MaxLevel = MaxCanTakeLevel * 5 + 1;
+                var rewardBlock = (item.Level - 1) / 5;
+                var firstLevel = rewardBlock * 5 + 1;
                 for (var i = 0; i < 5; i++)
                 {
-                    var mybody = Reward.GetChild(i);
-                    var tempd = MaxLevel + i;
-                    mybody.Find("Now").gameObject.SetActive(tempd == item.Level);
-                    mybody.Find("Level").GetComponent<UnityEngine.UI.Text>().text = tempd.ToString();
+                    var rewardItem = Reward.GetChild(i);
+                    var level = firstLevel + i;
+                    rewardItem.Find("Now").gameObject.SetActive(level == item.Level);
+                    rewardItem.Find("Level").GetComponent<UnityEngine.UI.Text>().text = level.ToString();
                     int starCount1 = 0;
-                    UserDataManager.instance.LevelStarDic.TryGetValue(tempd, out starCount1);
-                    mybody.Find("Got").gameObject.SetActive(starCount1 > 0);
+                    UserDataManager.instance.LevelStarDic.TryGetValue(level, out starCount1);
+                    rewardItem.Find("Got").gameObject.SetActive(starCount1 > 0);
                     if (starCount1 <= 0)
                     {
                         isCanGoTake = false;
                     }
-                    mybody.Find("Gift").gameObject.SetActive(false);
+                    rewardItem.Find("Gift").gameObject.SetActive(false);
                 }
 
                 // One hint is given only when all 5 levels of the block have stars and this win

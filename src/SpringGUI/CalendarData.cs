@@ -32,14 +32,14 @@ namespace SpringGUI
 
         public List<DateTime> Months(DateTime year)
         {
-            List<DateTime> years = new List<DateTime>();
+            List<DateTime> months = new List<DateTime>();
 
             DateTime beginDateTime = new DateTime(year.Year, 1, 1);
-            years.Add(beginDateTime);
+            months.Add(beginDateTime);
             for (int i = 1; i < 12; i++)
-                years.Add(beginDateTime.AddMonths(i));
+                months.Add(beginDateTime.AddMonths(i));
 
-            return years;
+            return months;
         }
 
         public List<DateTime> Years(DateTime year)
