@@ -1,4 +1,5 @@
 using UnityEngine;
+using EZCameraShake;
 
 
 // A simple example of how to use distance to change magnitude of shake
@@ -18,7 +19,7 @@ public class ShakeByDistance : MonoBehaviour
 
     void Start()
     {
-        _shakeInstance = CameraShakerManager.GetCameraShaker("Main Camera").StartShake(2, 14, 0);
+        _shakeInstance = CameraShaker.GetInstance("Main Camera").StartShake(2, 14, 0);
     }
 
     void Update()

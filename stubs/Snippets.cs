@@ -1,4 +1,4 @@
-// Stand-in for small outside snippets (Debuger, SingleData, camera shake, UGUISpriteAnimation, guide masks): only what the game calls.
+// Stand-in for small outside snippets (Debuger, SingleData, EZCameraShake's camera shake, UGUISpriteAnimation, guide masks): only what the game calls.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,40 +11,40 @@ public static class Debuger
 
 public class SingleData { }
 
-public class CameraShakeInstance
+namespace EZCameraShake
 {
-    public float Magnitude, Roughness;
-    public float ScaleMagnitude = 1;
-}
-
-public static class CameraShakerManager
-{
-    public static CameraShaker GetCameraShaker(string name) => GameObject.Find(name).GetComponent<CameraShaker>();
-}
-
-/// <summary>Each frame offsets its object from its rest position by the sum of magnitude x ScaleMagnitude, in a turning direction.</summary>
-public class CameraShaker : MonoBehaviour
-{
-    readonly List<CameraShakeInstance> mShakes = new List<CameraShakeInstance>();
-    Vector3 mRest;
-    int mFrame;
-
-    void Awake() => mRest = transform.localPosition;
-
-    public CameraShakeInstance StartShake(float magnitude, float roughness, float fadeInTime)
+    public class CameraShakeInstance
     {
-        var shake = new CameraShakeInstance { Magnitude = magnitude, Roughness = roughness };
-        mShakes.Add(shake);
-        return shake;
+        public float Magnitude, Roughness;
+        public float ScaleMagnitude = 1;
     }
 
-    void Update()
+    /// <summary>Each frame offsets its object from its rest position by the sum of magnitude x ScaleMagnitude, in a turning direction.</summary>
+    public class CameraShaker : MonoBehaviour
     {
-        if (mShakes.Count == 0) return;
-        float m = 0;
-        foreach (var s in mShakes) m += s.Magnitude * s.ScaleMagnitude;
-        float angle = ++mFrame * 2.4f;
-        transform.localPosition = mRest + new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0) * m;
+        readonly List<CameraShakeInstance> mShakes = new List<CameraShakeInstance>();
+        Vector3 mRest;
+        int mFrame;
+
+        public static CameraShaker GetInstance(string name) => GameObject.Find(name).GetComponent<CameraShaker>();
+
+        void Awake() => mRest = transform.localPosition;
+
+        public CameraShakeInstance StartShake(float magnitude, float roughness, float fadeInTime)
+        {
+            var shake = new CameraShakeInstance { Magnitude = magnitude, Roughness = roughness };
+            mShakes.Add(shake);
+            return shake;
+        }
+
+        void Update()
+        {
+            if (mShakes.Count == 0) return;
+            float m = 0;
+            foreach (var s in mShakes) m += s.Magnitude * s.ScaleMagnitude;
+            float angle = ++mFrame * 2.4f;
+            transform.localPosition = mRest + new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0) * m;
+        }
     }
 }
 

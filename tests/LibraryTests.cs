@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
+using EZCameraShake;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
