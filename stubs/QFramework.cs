@@ -105,7 +105,7 @@ namespace QFramework
                 var go = new GameObject(typeof(T).Name);
                 go.transform.SetParent(Root.transform, false);
                 panel = go.AddComponent<T>();
-                // A layout that a job reads ships as the prefab's resource: its named parts' screen positions.
+                // A layout that the game reads ships as the prefab's resource: its named parts' screen positions.
                 var layout = prefabName == null ? null : Resources.Load<TextAsset>(prefabName);
                 if (layout != null)
                     foreach (var part in JsonConvert.DeserializeObject<Dictionary<string, Vector3>>(layout.text))
