@@ -41,7 +41,9 @@ public class BoardTests : GameTest
         var free = Tiles.Where(u => u.IsCanTapByNeighbor()).ToList();
         var blocked = Tiles.First(u => !u.IsCanTapByNeighbor());
         var a = free.First();
-        var other = free.First(u => u.Type != a.Type);
+        // A deal may give every free tile a's face; then one takes another, and a free pair of a's face stays.
+        var other = free.FirstOrDefault(u => u.Type != a.Type) ?? free.Last();
+        if (other.Type == a.Type) other.SetType(a.Type + 1);
         Host.Tap(a);
         Assert.True(Selected(a));
         Assert.False(StagePanel.isTimeDown);
@@ -194,6 +196,8 @@ public class BoardTests : GameTest
     public void CrashThreeAndReshuffleSkills()
     {
         OpenStage(4);
+        // One face on every tile, so each of the three crashes finds a free pair whatever the deal.
+        foreach (var u in Tiles) u.SetType(101);
         EventMgr.Notify(EventMgr.Event.ShowOrHideCanvas, 2, true);
         EventMgr.Notify(EventMgr.Event.ShowOrHideCanvas, 2, true);
         Host.Wait(3.5f);
@@ -318,6 +322,7 @@ public class EndOfStageTests : GameTest
         Click("UINewGameClearPanel", "BtnClose");
         Assert.NotNull(Open<UILevelPanel>());
         Level(5);
+        Host.Wait(0.6f);
         ClearBoard();
         WaitFor(() => Open<UINewGameClearPanel>() != null, "the win panel");
         Assert.Equal(4, User.Skill1_remind);
