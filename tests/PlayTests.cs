@@ -203,7 +203,6 @@ public class BoardTests : GameTest
         Host.Wait(3.5f);
         Assert.Equal(10, Tiles.Count);
         Assert.Equal(2, User.Skill2_crash);
-        var types = Tiles.Select(u => u.Type).OrderBy(t => t).ToList();
         EventMgr.Notify(EventMgr.Event.ShowOrHideCanvas, 3, true);
         Assert.Equal(2, User.Skill3_reset);
         Assert.NotNull(FreePair().Item1);
